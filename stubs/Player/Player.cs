@@ -137,7 +137,7 @@ public static class Player
     // Two fingers held for ten frames, each moving by its step a frame, then lifted.
     private static void Touches(Vector2 firstStep, Vector2 secondStep)
     {
-        Touch first = new() { position = new Vector2(300, 400) }, second = new() { position = new Vector2(500, 400) };
+        Touch first = new() { position = new Vector2(200, 400) }, second = new() { position = new Vector2(800, 400) };
         for (int i = 0; i < 10; i++)
         {
             first.deltaPosition = firstStep;
