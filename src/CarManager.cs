@@ -117,8 +117,9 @@ public class CarManager : Manager
                 carBodyMaterial.SetFloat("_ColorLerp", lerp);
             }).OnComplete(() =>
             {
-                // _ColorLerp is left at 1, so the next change starts its blend from 0 again.
+                // _ColorLerp goes back to 0 so the next change starts its blend from the new _MainColor.
                 carBodyMaterial.SetColor("_MainColor", carColors.Get(param[1]));
+                carBodyMaterial.SetFloat("_ColorLerp", 0);
                 changingColor = false;
             });
         }

@@ -63,8 +63,8 @@ public class JobTests : SceneTest
         Assert.Equal(silver, Car.carBodyMaterial.GetColor("_ChangeColor"));
         Assert.Equal(0.75, Car.carBodyMaterial.GetFloat("_ColorLerp"), 0.02);
         Assert.NotEqual(silver, Car.carBodyMaterial.GetColor("_MainColor"));
-        Run("wait 0.5");
-        Assert.Equal(1, Car.carBodyMaterial.GetFloat("_ColorLerp"));
+        Run("wait 0.5", "click ColorButton_Black");
+        Assert.Equal(0, Car.carBodyMaterial.GetFloat("_ColorLerp"));
         Assert.Equal(silver, Car.carBodyMaterial.GetColor("_MainColor"));
     }
 
