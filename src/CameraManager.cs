@@ -74,8 +74,8 @@ public class CameraManager : Manager
         // Starts the manual zoom distance at the scene's actual spacing so the first drag does not
         // jump the camera.
         lookDistance = Vector3.Distance(cameraRigidbody.position, cameraTarget.transform.position);
-        interactions.OnDragEvent += ControllCamera;
-        interactions.OnScrollEvent += ScollChange;
+        interactions.OnDragEvent += ControlCamera;
+        interactions.OnScrollEvent += ScrollChange;
         interactions.OnTouchScaleEvent += ChangeDistance;
         interactions.OnDoubleTouchMoveEvent += ChangeTarget;
         uiManager.startAction += ResetCameraToBegin;
@@ -191,13 +191,13 @@ public class CameraManager : Manager
         cameraRigidbody.isKinematic = false;
         cameraAutoRotateSetting.distance = Vector3.Distance(cameraRigidbody.position, cameraTarget.transform.position);
         Vector3 vParam = (cameraRigidbody.position - cameraTarget.transform.position).normalized;
-        Vector3 vReferance = new Vector3(vParam.x, 0, vParam.z).normalized;
+        Vector3 vReference = new Vector3(vParam.x, 0, vParam.z).normalized;
         // Signed yaw from world forward. A camera on +X gives a cross product with negative y, so
         // the angle is +90, matching the AngleAxis(angle, up) rebuild.
-        cameraAutoRotateSetting.angle = -Mathf.Sign(Vector3.Cross(vReferance, Vector3.forward).y) * Vector3.Angle(vReferance, Vector3.forward);
+        cameraAutoRotateSetting.angle = -Mathf.Sign(Vector3.Cross(vReference, Vector3.forward).y) * Vector3.Angle(vReference, Vector3.forward);
         // Elevation above the horizontal plane, always 0 to 90, so a camera below the target
         // orbits above it mirrored.
-        cameraAutoRotateSetting.upAngle = Vector3.Angle(vParam, vReferance);
+        cameraAutoRotateSetting.upAngle = Vector3.Angle(vParam, vReference);
         if (isChangeTarget)
         {
             cameraAutoRotateSetting.targetPosition = cameraTarget.transform.position;
@@ -270,12 +270,12 @@ public class CameraManager : Manager
         _waitAutoRotateTime = 0;
     }
 
-    private void ScollChange(PointerEventData e)
+    private void ScrollChange(PointerEventData e)
     {
         var delta = e.scrollDelta.y;
         ChangeDistance(delta);
     }
-    private void ControllCamera(PointerEventData e)
+    private void ControlCamera(PointerEventData e)
     {
         // Two fingers are handled as pinch or pan, so they are not also read as a rotate drag.
         if (Input.touchCount >= 2)

@@ -19,7 +19,7 @@ public class UiManager : Manager
     ///////////////// Actions //////////////////
     public UnityAction startAction;
     public UnityAction optionsAction;
-    public UnityAction exitAcion;
+    public UnityAction exitAction;
 
     // change active
     public UnityAction mainMenuButtonAction;
@@ -76,11 +76,11 @@ public class UiManager : Manager
     // register the different button action to do stuff
     private void Start()
     {
-        // The click handlers call startAction, optionsAction and exitAcion without a null check,
+        // The click handlers call startAction, optionsAction and exitAction without a null check,
         // so each needs a handler before the first click.
         startAction += StartGame;
         optionsAction += () => { Debug.Log("options button clicked"); };
-        exitAcion += () => { Application.Quit(); };
+        exitAction += () => { Application.Quit(); };
 
         mainMenuButtonAction += MainMenuButtonCallback;
 
@@ -199,7 +199,7 @@ public class UiManager : Manager
         {
             // These are independent checks, not else-if. Each label name matches at most one, so
             // one action runs.
-            exitAcion();
+            exitAction();
         }
         if (currentTarget.name == "OptionsLabel")
         {
