@@ -272,8 +272,7 @@ public class CameraManager : Manager
 
     private void ScrollChange(PointerEventData e)
     {
-        var delta = e.scrollDelta.y;
-        ChangeDistance(delta);
+        ChangeDistance(e.scrollDelta.y);
     }
     private void ControlCamera(PointerEventData e)
     {

@@ -69,8 +69,7 @@ public class CarManager : Manager
                                 {
                                     // Two full turns; the modulo keeps the Euler x inside 0 to
                                     // 360.
-                                    var tempAngle = angle % 360;
-                                    item.eulerAngles = new Vector3(tempAngle, 0, 0);
+                                    item.eulerAngles = new Vector3(angle % 360, 0, 0);
                                 });
                                 sequence.Append(t2);
                                 sequence.Play();
@@ -83,8 +82,7 @@ public class CarManager : Manager
                                 float angle = 0;
                                 DOTween.To(() => angle, x => angle = x, 720, 1.5f).SetEase(Ease.InQuad).OnUpdate(() =>
                                 {
-                                    var tempAngle = angle % 360;
-                                    item.eulerAngles = new Vector3(tempAngle, 0, 0);
+                                    item.eulerAngles = new Vector3(angle % 360, 0, 0);
                                 }).OnComplete(() =>
                                 {
                                     item.gameObject.SetActive(false);

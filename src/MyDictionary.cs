@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using StrParam = System.String;
 /// <summary>
 /// A list of key-value pairs that Unity can serialize; lookups are linear and duplicate keys are
 /// allowed, and the first one wins.

@@ -52,10 +52,9 @@ public class SceneManager : Manager
     private void Start()
     {
         // subscibe to some actions
-        UiManager uh = Main.GetManager<UiManager>();
         // Subscribing in Start is early enough. UiManager fires the first scene selection only
         // after a 0.1 second delay.
-        uh.selectSceneAction += ChangeScene;
+        Main.GetManager<UiManager>().selectSceneAction += ChangeScene;
     }
 
     private void Update()
